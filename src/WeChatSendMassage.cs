@@ -5,7 +5,6 @@ using WeChatProc;
 using WeChatProc.WeChatPlat;
 using System.Configuration;
 using WxPayAPI;
-using CommonFunction;
 using BravaLia.Pub;
 
 namespace WeChatProc
@@ -54,7 +53,7 @@ namespace WeChatProc
                     string url = ConfigurationManager.AppSettings["lanInterfaceUrl"] + "WeChatInteractiveHandler.ashx?service=" + service;
                     string paraData = string.Empty;
                     string postStr = JsonConvert.SerializeObject(msgData);
-                    CommonFunction.CommonFunction.SendHttpPostRequest(out respData, url, postStr, out paraData);
+                    CommonFunction.SendHttpPostRequest(out respData, url, postStr, out paraData);
 
                     CrmAppInterface retData = new CrmAppInterface();
                     retData = JsonConvert.DeserializeObject<CrmAppInterface>(paraData);
@@ -88,7 +87,7 @@ namespace WeChatProc
                     // The posted body is the bare publicid setting, not JSON. If this request
                     // fails or returns no data, MsgObj.url stays null and is later stripped from
                     // the payload.
-                    bool resultData = CommonFunction.CommonFunction.SendHttpPostRequest(out respData, url, ConfigurationManager.AppSettings["publicid"], out paraData);// 消息推送
+                    bool resultData = CommonFunction.SendHttpPostRequest(out respData, url, ConfigurationManager.AppSettings["publicid"], out paraData);// 消息推送
 
                     WriteDataLog("\r\n " + System.DateTime.Now.ToString() + " 消费推送---WeChat.getSendMessageUrl---ResponseData: " + "\r\n" + " " + paraData + "\r\n");
                     CrmBaseClass.CrmAppInterface retData = new CrmBaseClass.CrmAppInterface();
@@ -271,7 +270,7 @@ namespace WeChatProc
                     string url = ConfigurationManager.AppSettings["lanInterfaceUrl"] + "WeChatInteractiveHandler.ashx?service=" + service;
                     string paraData = string.Empty;
                     string postStr = JsonConvert.SerializeObject(msgData);
-                    CommonFunction.CommonFunction.SendHttpPostRequest(out respData, url, postStr, out paraData);
+                    CommonFunction.SendHttpPostRequest(out respData, url, postStr, out paraData);
 
                     CrmAppInterface retData = new CrmAppInterface();
                     retData = JsonConvert.DeserializeObject<CrmAppInterface>(paraData);
@@ -456,7 +455,7 @@ namespace WeChatProc
                 string url = ConfigurationManager.AppSettings["lanInterfaceUrl"] + "WeChatInteractiveHandler.ashx?service=WeChat.getCRMSendMessage";
                 string paraData = string.Empty;
                 string postStr = JsonConvert.SerializeObject(msgData);
-                CommonFunction.CommonFunction.SendHttpPostRequest(out respData, url, postStr, out paraData);
+                CommonFunction.SendHttpPostRequest(out respData, url, postStr, out paraData);
 
                 CrmAppInterface recData = new CrmAppInterface();
                 // A missing or malformed response throws here and is reported through respMsg,

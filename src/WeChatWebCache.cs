@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using CommonFunction;
 using Newtonsoft.Json;
 using System.Web;
 using System.Web.Caching;
@@ -48,7 +47,7 @@ namespace WeChatProc
             {
                 result = false;
                 // Exceptions are logged and not rethrown. resultJsonStr may then still be empty.
-                CommonFunction.CommonFunction.BfLog.Error("WeChatWebCache-WeChatGetNavigation_Exception", ex);
+                CommonFunction.BfLog.Error("WeChatWebCache-WeChatGetNavigation_Exception", ex);
             }
 
             return result;

@@ -3,8 +3,6 @@ using System.Runtime.Serialization.Json;
 using System.Xml.Serialization;
 using System.Security.Cryptography;
 using System.Web;
-using WeChatProc.WeChatFunction;
-using WeChatProc.WeChatInterInvokeProc;
 using WeChatProc.WeChatMsg;
 
 

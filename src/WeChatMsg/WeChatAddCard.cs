@@ -4,7 +4,6 @@ using System.Text;
 using System.Collections;
 using System.Security.Cryptography;
 using System.Configuration;
-using WeChatProc.WeChatFunction;
 using System.Data;
 
 namespace WeChatProc.WeChatMsg

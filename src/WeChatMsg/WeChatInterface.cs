@@ -7,13 +7,8 @@ using System.IO;
 using System.Configuration;
 using System.Xml.Serialization;
 using BravaLia.Pub;
-using WeChatProc.WeChatInterInvokeProc;
-using WeChatProc.WeChatFunction;
-using CrmBaseClass;
 using System.Text;
-using weixinInterface;
 using WeChatProc.WeChatPlat;
-using CrmInterfaceProc;
 
 
 namespace WeChatProc.WeChatMsg
