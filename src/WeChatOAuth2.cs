@@ -79,9 +79,8 @@ namespace WeChatProc
                             CommonFunction.SendHttpGetRequest(out ErrMessage, Url, out unionid);
                             getUserInfo getm = new getUserInfo();
                             getm = JsonConvert.DeserializeObject<getUserInfo>(unionid);
-                            // If the userinfo reply has no unionid field, getm.unionid is null and
-                            // Length throws; the catch block then reloads the page without code.
-                            if (getm.unionid.Length > 0)
+                            // A userinfo reply without a unionid leaves OpenId.unionid empty.
+                            if ((getm != null) && !string.IsNullOrEmpty(getm.unionid))
                             {
                                 OpenId.unionid = getm.unionid;
                             }

@@ -42,6 +42,7 @@ namespace WeChatProc
 
                 //获取缓存资源
                 resultJsonStr = GetCache<string>("WeChatGetNavigation", new string[] { param.publicid.ToString(), homeType });
+                result = resultJsonStr != null;
             }
             catch (Exception ex)
             {
@@ -66,8 +67,8 @@ namespace WeChatProc
             if (obj == null)
                 return;
 
-            // Builds the key by joining values with underscores, e.g. key "Nav" with values
-            // {"3","0"} gives "BLL_Nav_3_0". No values gives "BLL_Nav_".
+            // Builds the key that GetCache reads by joining values with underscores, e.g. key
+            // "Nav" with values {"3","0"} gives "BLL_Nav_3_0". No values gives "BLL_Nav_".
             string strValues = "BLL_" + key + "_" + string.Join("_", values);
 
             // Cache.Add does not replace an existing entry, so the old entry is removed first.
@@ -93,10 +94,10 @@ namespace WeChatProc
         /// <returns></returns>
         protected T GetCache<T>(string key, params string[] values) where T : class
         {
-            // For example, "WeChatGetNavigation" with {"3","0"} reads
-            // "WeCaht_WeChatGetNavigation_3_0". Returns null when the entry is missing or is not
+            // Reads the key AddCache writes, e.g. "WeChatGetNavigation" with {"3","0"} reads
+            // "BLL_WeChatGetNavigation_3_0". Returns null when the entry is missing or is not
             // of type T.
-            string strValues = "WeCaht_" + key + "_" + string.Join("_", values);
+            string strValues = "BLL_" + key + "_" + string.Join("_", values);
             return System.Web.HttpRuntime.Cache[strValues] as T;
         }
         #endregion

@@ -616,7 +616,7 @@ namespace WeChatProc.WeChatMsg
         }
         /// <summary>
         /// Builds the JS SDK config for the page at url; returns false when the URL is empty after
-        /// "#" is removed or when signing fails.
+        /// its fragment is cut off or when signing fails.
         /// </summary>
         public static bool GetConfigShareProc(out string msg, out string ErrorMsg, out WeiXinJSSDKConfig share, string url)
         {
@@ -627,9 +627,9 @@ namespace WeChatProc.WeChatMsg
 
             //time 转换为C#时间戳
             int timestamp = ConvertDateTimeInt(DateTime.Now);
-            // Every "#" is removed rather than the fragment being cut off, so a URL like "p?a=1#x"
-            // becomes "p?a=1x"; the signed URL must match the page URL the client reports.
-            string url0 = url.Replace("#", "");
+            // The fragment is cut off at "#", so a URL like "p?a=1#x" is signed as "p?a=1", as
+            // WeChat signs the page URL without its fragment.
+            string url0 = url.Split('#')[0];
             string nonceStr = "kjkjkjkjljkjjjjkj";
 
             if (url0.Length == 0)
@@ -688,8 +688,9 @@ namespace WeChatProc.WeChatMsg
 
             if (msg.Length == 0)
             {
+                sendYZm = new Random().Next(100000, 1000000).ToString();
                 WeChatProc.ServiceReference1.ServiceSmsSoapClient q = new ServiceReference1.ServiceSmsSoapClient();
-                q.SendSMS_CY("", "13800000000", "女神节快乐", "SMS_AUTH_KEY_PLACEHOLDER", "SMS_CS_KEY_PLACEHOLDER");
+                q.SendSMS_CY("", SJHM, "您的验证码是：" + sendYZm, "SMS_AUTH_KEY_PLACEHOLDER", "SMS_CS_KEY_PLACEHOLDER");
             }
             return (msg.Length == 0);
         }
@@ -858,15 +859,14 @@ namespace WeChatProc.WeChatMsg
 
                                 case "news":
                                     answerString += " <MsgType><![CDATA[news]]></MsgType>";
-                                    answerString += "<ArticleCount>" + result.keyWord[i].item.Articles.Count + "</ArticleCount>";
-                                    // At most 10 articles are written, but ArticleCount above
-                                    // carries the full list count, so a list of 12 declares 12
-                                    // while holding 10.
+                                    // At most 10 articles are written, and ArticleCount
+                                    // declares the number written, so a list of 12 declares 10.
                                     int iArticleCount = 10;
                                     if (result.keyWord[i].item.Articles.Count < iArticleCount)
                                     {
                                         iArticleCount = result.keyWord[i].item.Articles.Count;
                                     }
+                                    answerString += "<ArticleCount>" + iArticleCount + "</ArticleCount>";
                                     answerString += "<Articles>";
                                     for (int j = 0; j <= iArticleCount - 1; j++)
                                     {

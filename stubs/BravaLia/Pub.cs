@@ -7,7 +7,8 @@ using System.Text;
 namespace BravaLia.Pub
 {
     /// <summary>
-    /// Appends text to the daily file "name_date.log" in the folder, creating the folder.
+    /// Appends text to the daily file "name_date.log" in the folder, creating the folder; a relative
+    /// folder is taken from the application's base directory.
     /// </summary>
     public class DailyLogFileWriter
     {
@@ -17,7 +18,7 @@ namespace BravaLia.Pub
 
         public DailyLogFileWriter(string folder, string name)
         {
-            this.folder = folder;
+            this.folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, folder);
             this.name = name;
         }
 
@@ -26,7 +27,7 @@ namespace BravaLia.Pub
             lock (sync)
             {
                 Directory.CreateDirectory(folder);
-                File.AppendAllText(Path.Combine(folder, name + "_" + date + ".log"), text, Encoding.UTF8);
+                File.AppendAllText(Path.Combine(folder, name + "_" + date + ".log"), text, new UTF8Encoding(false));
             }
         }
 
