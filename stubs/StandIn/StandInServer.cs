@@ -3,7 +3,7 @@
 // token interface, the SMS web service and the parking endpoint). Its state lives in memory, seeded
 // from stubs/seed.json; every answer is worked out from the request and that state, and what the
 // library submits is kept so that a run or a test can read it back. WeChat Pay is a billing
-// service: orders stay unpaid unless a test marks one paid (MarkPaid or /_standin/paid).
+// service: orders stay unpaid unless a test's own call marks one paid (MarkPaid).
 // Usage: StandIn.exe <port> [seed.json]
 using System;
 using System.Collections.Generic;
@@ -84,7 +84,7 @@ namespace WeChatProc.StandIn
             }
         }
 
-        /// <summary>Marks an unpaid order paid; only tests and /_standin/paid call it.</summary>
+        /// <summary>Marks an unpaid order paid; only a test's own call does.</summary>
         public bool MarkPaid(string outTradeNo)
         {
             lock (sync)
@@ -151,8 +151,6 @@ namespace WeChatProc.StandIn
                 }
                 else if (path == "/_standin/kept")
                     reply = new JArray(Kept(req.QueryString["name"])).ToString(Formatting.None);
-                else if (path == "/_standin/paid")
-                    reply = MarkPaid(req.QueryString["out_trade_no"]) ? "paid" : "not an unpaid order";
                 else
                 {
                     status = 404;
