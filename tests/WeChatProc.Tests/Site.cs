@@ -122,7 +122,7 @@ namespace WeChatProc.Tests
         {
             Server.Stop();
             foreach (string dir in dirs)
-                try { Directory.Delete(dir, true); } catch (IOException) { }
+                try { Directory.Delete(dir, true); } catch (Exception) { }
         }
     }
 
