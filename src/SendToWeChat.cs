@@ -141,7 +141,7 @@ namespace WeChatProc
 
                 // 先获取access_token
                 CommonFunction.SendHttpGetRequest(out sMsg, url, out strData);
-                proItem = Newtonsoft.Json.JsonConvert.DeserializeObject<Access_token>(strData);
+                proItem = Newtonsoft.Json.JsonConvert.DeserializeObject<Access_token>(strData) ?? new Access_token { errcode = -1, errmsg = sMsg };
                 if (proItem.errcode != 0)
                 {
                     datelog.writeerrorlog("\r\n:获取token的返回错误记录：错误描述" + proItem.errmsg);
@@ -151,14 +151,14 @@ namespace WeChatProc
                     //基本token有效时间为7200秒
                     DateTime dt = DateTime.Now;
                     dt = dt.AddSeconds(Int32.Parse(proItem.expires_in));
-                    proItem.tokenVaildTime = proItem.expires_in;
+                    proItem.tokenVaildTime = dt.ToString("yyyy-MM-dd HH:mm:ss");
 
                     #region 获取授权需要的ticket
                     Access_token jsapiTicket = new Access_token();
                     strData = string.Empty;
                     url = @"https://api.weixin.qq.com/cgi-bin/ticket/getticket?access_token=" + proItem.access_token + "&type=jsapi";
                     CommonFunction.SendHttpGetRequest(out sMsg, url, out strData);
-                    jsapiTicket = Newtonsoft.Json.JsonConvert.DeserializeObject<Access_token>(strData);
+                    jsapiTicket = Newtonsoft.Json.JsonConvert.DeserializeObject<Access_token>(strData) ?? new Access_token { errcode = -1, errmsg = sMsg };
                     if (jsapiTicket.errcode != 0)
                     {
                         datelog.writeerrorlog("\r\n:获取JsapiTicket的返回错误记录：错误描述" + jsapiTicket.errmsg);
@@ -170,7 +170,7 @@ namespace WeChatProc
 
                     url = @"https://api.weixin.qq.com/cgi-bin/ticket/getticket?access_token=" + proItem.access_token + "&type=wx_card";
                     CommonFunction.SendHttpGetRequest(out sMsg, url, out strData);
-                    jsapiTicket = Newtonsoft.Json.JsonConvert.DeserializeObject<Access_token>(strData);
+                    jsapiTicket = Newtonsoft.Json.JsonConvert.DeserializeObject<Access_token>(strData) ?? new Access_token { errcode = -1, errmsg = sMsg };
                     if (jsapiTicket.errcode != 0)
                     {
                         datelog.writeerrorlog("\r\n:获取JsapiTicket的返回错误记录：错误描述" + jsapiTicket.errmsg);
@@ -394,7 +394,7 @@ namespace WeChatProc
             {
                 if (getUrl.StartsWith("https", StringComparison.OrdinalIgnoreCase))
                 {
-                    ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls;
+                    ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
                     ServicePointManager.ServerCertificateValidationCallback = new System.Net.Security.RemoteCertificateValidationCallback(CheckValidationResult);
                 }
                 //向服务器发出访问请求
@@ -467,7 +467,7 @@ namespace WeChatProc
                 stream.Write(bytes, 0, bytes.Length);
                 stream.Close();
 
-                ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls;
+                ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
                 //获取服务器数据返回
                 res = stu.GetResponse();
                 stream = res.GetResponseStream();
@@ -522,7 +522,7 @@ namespace WeChatProc
 
                 //定义向服务器发送数据的格式
 
-                byte[] bytes = Encoding.GetEncoding("GB2312").GetBytes(postData);
+                byte[] bytes = Encoding.UTF8.GetBytes(postData);
                 stu.ContentType = "application/json;charset=utf-8";
                 stu.ContentLength = bytes.Length;
                 stu.Headers.Add("user", sParkingUser);
@@ -534,7 +534,7 @@ namespace WeChatProc
                 Stream stream = stu.GetRequestStream();
                 stream.Write(bytes, 0, bytes.Length);
                 stream.Close();
-                ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls;
+                ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
                 //获取服务器数据返回
                 WebResponse res = stu.GetResponse();
                 Stream stream2 = res.GetResponseStream();
@@ -593,14 +593,14 @@ namespace WeChatProc
 
                 //定义向服务器发送数据的格式
 
-                byte[] bytes = Encoding.GetEncoding("GB2312").GetBytes(postData);
+                byte[] bytes = Encoding.UTF8.GetBytes(postData);
                 stu.ContentType = "application/json;charset=utf-8";
                 stu.ContentLength = bytes.Length;
                 //向服务器发送数据
                 Stream stream = stu.GetRequestStream();
                 stream.Write(bytes, 0, bytes.Length);
                 stream.Close();
-                ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls;
+                ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
                 //获取服务器数据返回
                 WebResponse res = stu.GetResponse();
                 Stream stream2 = res.GetResponseStream();

@@ -241,8 +241,7 @@ namespace WeChatProc
                 WriteDataLog("\r\n end" + result + "----------" + DateTime.Now + "---------" + "\r\n");              
                 userinfo = JsonConvert.DeserializeObject<Wechatappgetuserinfo>(result);
                 // The check tests errcode against an empty string, not errmsg against "ok". A
-                // reply with no errcode leaves it null, which is not equal to an empty string, so
-                // it still counts as a failure.
+                // reply with no errcode keeps the field's empty default, so it counts as success.
                 if (userinfo.errcode != "")
                 {
                     respMsg = userinfo.errmsg;

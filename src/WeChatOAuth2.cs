@@ -61,14 +61,15 @@ namespace WeChatProc
                     if (CommonFunction.SendHttpGetRequest(out ErrMessage, Url, out sRsult))
                     {
                         ZReturnOpenId OpenId = JsonConvert.DeserializeObject<ZReturnOpenId>(sRsult);
-                        // An empty openid means the code was rejected. The page reloads with code
-                        // and state removed, which starts a fresh authorization.
+                        // An empty openid means the code was rejected. Authorization starts again
+                        // with code and state removed; WeiXinOAuthWebPage counts the attempts and
+                        // gives up after three, which stops an endless loop.
                         if (OpenId.openid.Length <= 0)
                         {
                             string url = page.Request.Url.ToString();
                             url = this.RemoveUrlParam(url, "code");
                             url = this.RemoveUrlParam(url, "state");
-                            page.Response.Redirect(url);
+                            WeiXinOAuthWebPage(page, url, appId, false);
                         }
                         else
                         {
@@ -100,7 +101,7 @@ namespace WeChatProc
                         string url2 = page.Request.Url.ToString();
                         url2 = this.RemoveUrlParam(url2, "code");
                         url2 = this.RemoveUrlParam(url2, "state");
-                        page.Response.Redirect(url2);
+                        WeiXinOAuthWebPage(page, url2, appId, false);
                     }
                 }
             }

@@ -151,7 +151,7 @@ namespace WeChatProc
         }
     }
     /// <summary>
-    /// Holds the merchant key in plain form, and Log writes it into the log text.
+    /// Holds the merchant key in plain form; Log masks it, so the key never reaches the log text.
     /// </summary>
     public class GetOpenidData
     {
@@ -165,7 +165,7 @@ namespace WeChatProc
             sb.Append("( appid=").Append(appid);
             sb.Append(",mch_id=").Append(mch_id);
             sb.Append(",auth_code=").Append(auth_code);
-            sb.Append(",key=").Append(key);
+            sb.Append(",key=").Append(string.IsNullOrEmpty(key) ? "" : "******");
             sb.Append(",mdid=").Append(mdid);
             sb.Append(" )");
         }

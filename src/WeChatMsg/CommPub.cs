@@ -102,7 +102,7 @@ namespace WeChatProc.WeChatMsg
             {
                 ErrorMsg = msg + " " + ex.Message;
             }
-            return (msg.Length == 0);
+            return (msg.Length == 0 && ErrorMsg.Length == 0);
         }
         /// <summary>
         /// Creates a unified payment order for a top-up coupon; total_fee is in fen, and the bill,
@@ -142,7 +142,7 @@ namespace WeChatProc.WeChatMsg
             {
                 ErrorMsg = msg + " " + ex.Message;
             }
-            return (msg.Length == 0);
+            return (msg.Length == 0 && ErrorMsg.Length == 0);
         }
         /// <summary>
         /// Creates a unified payment order for a parking fee bound to orderNo; total_fee is in fen.
@@ -176,7 +176,7 @@ namespace WeChatProc.WeChatMsg
             {
                 ErrorMsg = msg + " " + ex.Message;
             }
-            return (msg.Length == 0);
+            return (msg.Length == 0 && ErrorMsg.Length == 0);
         }
         /// <summary>
         /// Creates a unified payment order for gift cards; total_fee is in fen and only billId is
@@ -211,7 +211,7 @@ namespace WeChatProc.WeChatMsg
             {
                 ErrorMsg = msg + " " + ex.Message;
             }
-            return (msg.Length == 0);
+            return (msg.Length == 0 && ErrorMsg.Length == 0);
         }
         /// <summary>
         /// Fully refunds the coupon order codeid and then reports the refund to the backend;
@@ -242,8 +242,8 @@ namespace WeChatProc.WeChatMsg
                 Detail = Newtonsoft.Json.JsonConvert.DeserializeObject<ChackOrder>(result);
 
                 // The backend is notified only when the refund reports SUCCESS and the refunded
-                // cash equals the requested amount in fen; otherwise the method falls through and
-                // returns true with an empty msg.
+                // cash equals the requested amount in fen; otherwise the refund failed and msg
+                // says so.
                 if (Detail.result_code == "SUCCESS" && Detail.cash_refund_fee == int.Parse(exchangeMoney))
                 {
                     PayConditionBuyCoupon reuslt = new PayConditionBuyCoupon();
@@ -271,6 +271,10 @@ namespace WeChatProc.WeChatMsg
                         msg = "退款失败，请重试！" + Detail.err_code_des;
                         return false;
                     }
+                }
+                else
+                {
+                    msg = "退款失败，请重试！" + Detail.err_code_des;
                 }
             }
             catch (Exception)

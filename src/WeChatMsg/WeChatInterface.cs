@@ -209,7 +209,7 @@ namespace WeChatProc.WeChatMsg
 
                         //--------提取数据库关注命中消息内容
                         string tempxml = string.Empty;                        
-                        CrmBaseClass.WeChatAnwser WeChatAnwser = Newtonsoft.Json.JsonConvert.DeserializeObject<CrmBaseClass.WeChatAnwser>(data);
+                        CrmBaseClass.WeChatAnwser WeChatAnwser = Newtonsoft.Json.JsonConvert.DeserializeObject<CrmBaseClass.WeChatAnwser>(data) ?? new CrmBaseClass.WeChatAnwser();
                         for (int i = 0; i < WeChatAnwser.keyWord.Count; i++)
                         {
                             if (WeChatAnwser.keyWord[i].iType == 2)
@@ -386,7 +386,7 @@ namespace WeChatProc.WeChatMsg
         }
         public static string readFilestr(string filename)
         {
-            return readFile(filename).ToString();
+            return (readFile(filename) ?? new StringBuilder()).ToString();
         }
 
         //-----------------------------------------------微信消息实时转交核心程序-------------------------------------

@@ -597,8 +597,8 @@ namespace WeChatProc.WeChatPlat
                             SendToWeChat.WXRequestString(out rtJsonMsg, out msg, atstr, true, tempjson);
                             WriteDataLog("\r\n end" + msg + "----------" + DateTime.Now + "---------\r\n");
                             // Only an empty rtJsonMsg counts as success here. The submit reply
-                            // replaces unvalidCouponRecords while the loop is still iterating over
-                            // it.
+                            // is read into its own list, so the loop keeps iterating over
+                            // unvalidCouponRecords.
                             if (rtJsonMsg.Length <= 0)
                             {
                                 string returnMsg2 = string.Empty;
@@ -612,7 +612,7 @@ namespace WeChatProc.WeChatPlat
                                 CrmAppInterface InterfaceParas = new CrmAppInterface();
                                 InterfaceParas = JsonConvert.DeserializeObject<CrmAppInterface>(result2);
 
-                                unvalidCouponRecords = JsonConvert.DeserializeObject<List<WeChatUnValidCouponRecords>>(JsonConvert.SerializeObject(InterfaceParas.data));
+                                List<WeChatUnValidCouponRecords> submittedRecords = JsonConvert.DeserializeObject<List<WeChatUnValidCouponRecords>>(JsonConvert.SerializeObject(InterfaceParas.data));
                             }
                         }
                     }
@@ -884,7 +884,7 @@ namespace WeChatProc.WeChatPlat
             var data = CommonFunction.SendHttpPostRequest(out returnmsg, tmpUrl, sendmesg, out returnMsg);
             CrmBaseClass.CrmAppInterface InterfaceParas = new CrmBaseClass.CrmAppInterface();
             InterfaceParas = JsonConvert.DeserializeObject<CrmBaseClass.CrmAppInterface>(returnMsg);
-            if (InterfaceParas.apiStatus != 0)
+            if (InterfaceParas != null && InterfaceParas.apiStatus != 0)
             {
                 msg = InterfaceParas.info;
             }

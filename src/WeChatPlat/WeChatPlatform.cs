@@ -22,16 +22,20 @@ namespace WeChatProc.WeChatPlat
 
         public static void InitiateData()
         {
-            if (!isInitiated)
+            lock (initLock)
             {
-                WeChatBackgroundProc.WriteToLog("2");
-                autoRollBackTransThread = new Thread(new WeChatBackgroundProc().AutoRollBackTrans);
-                autoRollBackTransThread.IsBackground = true;
-                autoRollBackTransThread.Start();
-                isInitiated = true;
+                if (!isInitiated)
+                {
+                    WeChatBackgroundProc.WriteToLog("2");
+                    autoRollBackTransThread = new Thread(new WeChatBackgroundProc().AutoRollBackTrans);
+                    autoRollBackTransThread.IsBackground = true;
+                    autoRollBackTransThread.Start();
+                    isInitiated = true;
+                }
             }
         }
 
+        static readonly object initLock = new object();
         static Thread autoRollBackTransThread;
         public static bool isInitiated;
      

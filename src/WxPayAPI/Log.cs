@@ -9,10 +9,10 @@ namespace WxPayAPI
     { 
 
         /// <summary>
-        /// Evaluated on first use of Log; outside a request HttpContext.Current is null, so the
-        /// type fails to initialize.
+        /// Evaluated on first use of Log; the application's folder is known outside a request too,
+        /// so a background thread can log.
         /// </summary>
-        public static string path = string.Concat(HttpContext.Current.Request.PhysicalApplicationPath, "logs");
+        public static string path = string.Concat(HttpRuntime.AppDomainAppPath, "logs");
 
         public static void Debug(string className, string content)
         {

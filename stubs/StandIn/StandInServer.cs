@@ -113,9 +113,7 @@ namespace WeChatProc.StandIn
                 req.InputStream.CopyTo(ms);
                 raw = ms.ToArray();
             }
-            string body;
-            try { body = new UTF8Encoding(false, true).GetString(raw); }
-            catch (DecoderFallbackException) { body = Encoding.GetEncoding("GB2312").GetString(raw); }
+            string body = Encoding.UTF8.GetString(raw);
             string path = req.Url.AbsolutePath;
             int status = 200;
             string contentType = "application/json; charset=utf-8";
@@ -469,7 +467,6 @@ namespace WeChatProc.StandIn
                     return Api(crmToken ?? new JObject());
                 case "WeChat.submitAccessToken":
                     crmToken = (JObject)r;
-                    crmToken["tokenVaildTime"] = DateTime.Now.AddSeconds((int)crmToken["tokenVaildTime"]).ToString("yyyy-MM-dd HH:mm:ss");
                     return Api(null);
                 case "WeChat.getMenuDefine":
                     return Api(seed["menu"]);

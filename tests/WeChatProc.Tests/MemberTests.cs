@@ -151,6 +151,18 @@ namespace WeChatProc.Tests
         }
 
         [Fact]
+        public void ZPageCallbackGivesUpOnACodeThatKeepsFailing()
+        {
+            string[] first = Page("code=no-such-code&state=1");
+            Assert.Equal("302", first[0]);
+            Assert.Contains("authorize_rdcount%3d1", first[1], StringComparison.OrdinalIgnoreCase);
+            string[] giveUp = Page("code=no-such-code&state=1&authorize_rdcount=3");
+            Assert.Equal("200", giveUp[0]);
+            Assert.Equal("", giveUp[1]);
+            Assert.Equal("err=;user=", giveUp[2]);
+        }
+
+        [Fact]
         public void AUserWithoutUnionidIsLoggedInByBoth()
         {
             string[] old = Page("code=code-b1&state=1");

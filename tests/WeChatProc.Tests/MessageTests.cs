@@ -156,10 +156,11 @@ namespace WeChatProc.Tests
                 string msg, data, crmMsg, crmData;
                 string crm = System.Configuration.ConfigurationManager.AppSettings["lanInterfaceUrl"];
                 bool park = CommonFunction.SendHttpPostRequestPark(out msg, crm.Replace("/crm/", "/park"), "{\"carNo\":\"沪A12345\"}", out data);
-                bool crmOk = CommonFunction.SendHttpPostRequestCRM(out crmMsg, crm + "WeChatInteractiveHandler.ashx?service=WeChat.getSendMessageUrl", "1", out crmData);
+                bool crmOk = CommonFunction.SendHttpPostRequestCRM(out crmMsg, crm + "WeChatInteractiveHandler.ashx?service=WeChat.getSendMessageUrl", "会员", out crmData);
                 return park + "|" + msg + "|" + data + "|" + crmOk + "|" + crmData;
             });
             Assert.Equal("True||{\"resCode\":0,\"resMsg\":\"ok\",\"data\":{\"carNo\":\"沪A12345\"}}|True|{\"apiStatus\":0,\"sysStatus\":0,\"info\":\"\",\"data\":{\"url\":\"\"}}", result);
+            Assert.Equal("会员", (string)site.Server.Kept("WeChat.getSendMessageUrl").Last());
         }
     }
 }

@@ -83,6 +83,19 @@ namespace WeChatProc.Tests
         }
 
         [Fact]
+        public void AnOrderThePaymentServerNeverAnsweredIsNotReportedAsPlaced()
+        {
+            JObject r = JObject.Parse(site.WeChatDownHost.Run(_ =>
+            {
+                string msg, errorMsg;
+                Unifiedorder detail;
+                return Result(WeChatPayProc.GetPayUnifiedorder2(out msg, out errorMsg, out detail, "oFollower1", "uUnion1", "P-4", 100), msg, errorMsg, detail);
+            }));
+            Assert.False((bool)r["ok"]);
+            Assert.NotEmpty(((string)r["errorMsg"]).Trim());
+        }
+
+        [Fact]
         public void ATamperedOrderSignIsRefused()
         {
             Runner wrongKey = site.Other("wrong-paykey", s => Site.Setting(s, "paykey", "not-the-merchant-key"));
@@ -110,6 +123,8 @@ namespace WeChatProc.Tests
                 return o.trade_state + "|" + o2.trade_state + "|" + unknown.err_code_des;
             };
             Assert.Equal("NOTPAY|NOTPAY|此交易订单号不存在", site.Host.Run(query, code));
+            // a background thread, outside any request, of a site that hasn't logged a payment call yet
+            Assert.Equal("NOTPAY", site.Other("no-request", s => s).Run(c => { System.Web.HttpContext.Current = null; string msg; ChackOrder o; WeChatPayProc.Runcxdd(out msg, out o, null, c); return o.trade_state; }, code));
             Assert.True(site.Server.MarkPaid(code));
             Assert.Equal("SUCCESS|SUCCESS|此交易订单号不存在", site.Host.Run(query, code));
         }
@@ -152,7 +167,7 @@ namespace WeChatProc.Tests
             Assert.Equal("uUnion1", (string)report["unionid"]);
             Assert.Equal(WeChatPayProc.GetSign(report["data"].ToObject<PayConditionBuyCoupon>(), (int)report["timestamp"]), (string)report["sign"]);
             // an unpaid order's refund is refused, and nothing is reported
-            site.Host.Run(back, unpaid);
+            Assert.StartsWith("False|退款失败", site.Host.Run(back, unpaid));
             Assert.Single(site.Server.Kept("WeChat.submitBuyCoupon").Skip(before));
         }
 

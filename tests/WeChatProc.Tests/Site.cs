@@ -25,6 +25,8 @@ namespace WeChatProc.Tests
         public readonly Runner Host;
         private readonly Dictionary<string, Runner> others = new Dictionary<string, Runner>();
         private readonly int port;
+        private StandInServer crm;
+        private int crmPort;
         private readonly List<string> dirs = new List<string>();
 
         public Site()
@@ -47,6 +49,21 @@ namespace WeChatProc.Tests
         public Runner TestModeHost
         {
             get { return Other("test", s => Setting(s, "Test", "true")); }
+        }
+
+        /// <summary>A copy of the site whose WeChat hosts don't answer, with a CRM of its own (a fresh stand-in) that holds no token.</summary>
+        public Runner WeChatDownHost
+        {
+            get
+            {
+                if (crm == null)
+                {
+                    crmPort = FreePort();
+                    crm = new StandInServer(crmPort, Path.Combine(Root, "stubs", "seed.json"));
+                    crm.Start();
+                }
+                return Other("wechat-down", s => Setting(Setting(s, "standInUrl", "http://127.0.0.1:1/"), "lanInterfaceUrl", "http://127.0.0.1:" + crmPort + "/crm/"));
+            }
         }
 
         public static string Setting(string config, string key, string value)
@@ -121,6 +138,8 @@ namespace WeChatProc.Tests
         public void Dispose()
         {
             Server.Stop();
+            if (crm != null)
+                crm.Stop();
             foreach (string dir in dirs)
                 try { Directory.Delete(dir, true); } catch (Exception) { }
         }

@@ -80,6 +80,8 @@ namespace WeChatProc.Tests
         {
             Runner host = site.TestModeHost;
             Assert.Contains("<Content><![CDATA[公众号测试中，敬请期待]]></Content>", Post(Message("oStranger3", "text", "Content", "你好"), host));
+            // a whitelist file that doesn't exist yet is written by the first registration
+            host.Run(_ => { File.Delete(HttpContext.Current.Server.MapPath("/WeChatData/ListOfWhiteListPersonnel.TXT")); return ""; });
             Assert.Contains("<Content><![CDATA[白名单注册成功！]]></Content>", Post(Message("oNoUnion2", "text", "Content", "standin-test-password"), host));
             Assert.Contains("oNoUnion2", host.Run(_ => File.ReadAllText(HttpContext.Current.Server.MapPath("/WeChatData/ListOfWhiteListPersonnel.TXT"))));
             // this copy of the site loads no answer cache, so a whitelisted text gets no answer
@@ -158,12 +160,25 @@ namespace WeChatProc.Tests
             // handed it over; later calls reuse it
             var submitted = site.KeptAfter("WeChat.submitAccessToken", 0);
             Assert.Single(submitted);
+            Assert.InRange(DateTime.Parse((string)submitted[0]["tokenVaildTime"]), DateTime.Now.AddSeconds(7000), DateTime.Now.AddSeconds(7200));
             string token = site.Host.Run(_ => Newtonsoft.Json.JsonConvert.SerializeObject(Access_token.GetAccess_token()));
             var item = Newtonsoft.Json.Linq.JObject.Parse(token);
             Assert.Equal((string)submitted[0]["access_token"], (string)item["access_token"]);
             Assert.StartsWith("jsapi-", (string)item["ticket"]);
             Assert.StartsWith("wx_card-", (string)item["ticket_wxcard"]);
             Assert.Single(site.Server.Kept("WeChat.submitAccessToken"));
+        }
+
+        [Fact]
+        public void WXRequestStringFailsWhenNoTokenCanBeFetched()
+        {
+            string result = site.WeChatDownHost.Run(_ =>
+            {
+                string sMsg, json;
+                return SendToWeChat.WXRequestString(out sMsg, out json, "https://api.weixin.qq.com/cgi-bin/menu/get?access_token=ACCESSTOKEN", false) + "|" + sMsg;
+            });
+            Assert.StartsWith("False|", result);
+            Assert.True(result.Length > "False|".Length);
         }
     }
 }
