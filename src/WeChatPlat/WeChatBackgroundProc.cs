@@ -976,7 +976,7 @@ namespace WeChatProc.WeChatPlat
             // Type 1 fills accountType/account/amount/result, type 2 fills keyword1-2, and type 3
             // fills grade1/grade2/time. Any other type fills keyword1-6 in order. These key names
             // have to match the fields defined in the matching template.
-            if (tempmsgInfo.templateType == 1)
+            if (tempmsgInfo.templateType == (int)SendTemplateMessageType.WeChat_CouponAccount)
             {//会员卡账户变动
                 //会员卡账户变动的模板id
                 if (string.IsNullOrEmpty(sendInfo.template_id))
@@ -1004,7 +1004,7 @@ namespace WeChatProc.WeChatPlat
                     sendInfo.data.Add("result", new WeCahtTempalteSendKeyInfo() { value = tempmsgInfo.keydata4 });
                 }
             }
-            else if (tempmsgInfo.templateType == 2)
+            else if (tempmsgInfo.templateType == (int)SendTemplateMessageType.WeChat_HykStatusChange)
             {//会员卡状态变更
                 //会员卡状态变更模板id
                 if (string.IsNullOrEmpty(sendInfo.template_id))
@@ -1022,7 +1022,7 @@ namespace WeChatProc.WeChatPlat
                     sendInfo.data.Add("keyword2", new WeCahtTempalteSendKeyInfo() { value = tempmsgInfo.keydata2 });
                 }
             }
-            else if (tempmsgInfo.templateType == 3)
+            else if (tempmsgInfo.templateType == (int)SendTemplateMessageType.WeChat_HykClassChange)
             {//会员卡等级变化
                 //会员卡等级变化模板id
                 if (string.IsNullOrEmpty(sendInfo.template_id))
