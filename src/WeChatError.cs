@@ -85,18 +85,18 @@ namespace WeChatProc
     }
     #endregion WeChatError
 
-    #region d
+    #region SingleValueData
     /// <summary>
     /// 只带一个值的接口提交数据
     /// </summary>
-    public class d<T>
+    public class SingleValueData<T>
     {
         public T data;
 
-        public d(T data)
+        public SingleValueData(T data)
         {
             this.data = data;
         }
     }
-    #endregion d
+    #endregion SingleValueData
 }

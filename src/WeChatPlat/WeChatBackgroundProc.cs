@@ -1101,7 +1101,7 @@ namespace WeChatProc.WeChatPlat
                 {
                     publicid = System.Configuration.ConfigurationManager.AppSettings["publicid"].ToString();
                 }
-                string data1 = Newtonsoft.Json.JsonConvert.SerializeObject(new d<string>(publicid));
+                string data1 = Newtonsoft.Json.JsonConvert.SerializeObject(new SingleValueData<string>(publicid));
 
                 string url = ConfigurationManager.AppSettings["lanInterfaceUrl"] + "WeChatInteractiveHandler.ashx?service=WeChat.getSendTemplateMessageList";
                 string result = string.Empty;
