@@ -187,38 +187,38 @@ namespace WeChatProc.WeChatPlat
 
 
 
-                ChackOrder congqingOrderdata = new ChackOrder();
-                PayConditionBuyCoupon paytest = new PayConditionBuyCoupon();
-                paytest.code = Code.code;
-                if (WeChatPayProc.Runcxdd(out msg, out congqingOrderdata, null, Code.code))
+                ChackOrder queriedOrder = new ChackOrder();
+                PayConditionBuyCoupon payCondition = new PayConditionBuyCoupon();
+                payCondition.code = Code.code;
+                if (WeChatPayProc.Runcxdd(out msg, out queriedOrder, null, Code.code))
                 {
-                    WriteErrorLog("登记时间：" + Code.bookTime + "!!订单编号：" + Code.code + "查询订单返回:" + congqingOrderdata.err_code_des + "\r\n");
-                    if (congqingOrderdata.return_code == "SUCCESS")
+                    WriteErrorLog("登记时间：" + Code.bookTime + "!!订单编号：" + Code.code + "查询订单返回:" + queriedOrder.err_code_des + "\r\n");
+                    if (queriedOrder.return_code == "SUCCESS")
                     {
                         WriteErrorLog("支付查询请求成功" + "\r\n");
-                        if (congqingOrderdata.trade_state == "SUCCESS")
+                        if (queriedOrder.trade_state == "SUCCESS")
                         {
                             WriteErrorLog("查询支付成功" + "\r\n");
                             string re_refund_id = string.Empty;
                             string json = string.Empty;
-                            ChackOrder hcko = new ChackOrder();
+                            ChackOrder refundResult = new ChackOrder();
                             // The same amount is passed as the total and as the refund, so the
                             // refund is always for the whole order.
-                            bool a = WeChatPayProc.Runsqtk(out msg, out json, null, Code.code, Code.couponMoney.ToString(), Code.couponMoney.ToString(), out re_refund_id);
-                            hcko = JsonConvert.DeserializeObject<ChackOrder>(json);
-                            WriteErrorLog("退款请求返回JSON" + hcko + "\r\n");
+                            bool refundRequested = WeChatPayProc.Runsqtk(out msg, out json, null, Code.code, Code.couponMoney.ToString(), Code.couponMoney.ToString(), out re_refund_id);
+                            refundResult = JsonConvert.DeserializeObject<ChackOrder>(json);
+                            WriteErrorLog("退款请求返回JSON" + refundResult + "\r\n");
                             // The refund is recorded as done (rePay = 1) only when the call
                             // succeeds, the result_code is SUCCESS, and the cash refunded equals
                             // the coupon amount. In any other case nothing is written, and the
                             // record can come up again.
-                            if (a && hcko.result_code == "SUCCESS" && hcko.cash_refund_fee == Code.couponMoney)
+                            if (refundRequested && refundResult.result_code == "SUCCESS" && refundResult.cash_refund_fee == Code.couponMoney)
                             {
-                                paytest.reFound = re_refund_id;
+                                payCondition.reFound = re_refund_id;
                                 WriteErrorLog("开始录入流水" + "\r\n");
-                                paytest.rePay = 1;
+                                payCondition.rePay = 1;
                                 tmpUrl = ConfigurationManager.AppSettings["interfaceUrlToWechat"] +
                                                     "WeChat.submitBuyCoupon";
-                                WeChatPayProc.GetPostMsg(paytest, "", "", out intjsonJ);
+                                WeChatPayProc.GetPostMsg(payCondition, "", "", out intjsonJ);
 
                                 returnMsg = string.Empty;
                                 returnmsg = string.Empty;
@@ -233,10 +233,10 @@ namespace WeChatProc.WeChatPlat
                         {
                             // rePay = 2 records that the order was queried and the payment had not
                             // succeeded, so no refund was attempted.
-                            paytest.rePay = 2;
+                            payCondition.rePay = 2;
                             tmpUrl = ConfigurationManager.AppSettings["interfaceUrlToWechat"] +
                                                 "WeChat.submitBuyCoupon";
-                            WeChatPayProc.GetPostMsg(paytest, "", "", out intjsonJ);
+                            WeChatPayProc.GetPostMsg(payCondition, "", "", out intjsonJ);
 
                             returnMsg = string.Empty;
                             returnmsg = string.Empty;
@@ -276,32 +276,32 @@ namespace WeChatProc.WeChatPlat
             if (data && InterfaceParas.apiStatus == 0)
             {
                 Code = JsonConvert.DeserializeObject<BackMoney>(JsonConvert.SerializeObject(InterfaceParas.data));
-                ChackOrder congqingOrderdata = new ChackOrder();
-                PayConditionGiftCard paytest = new PayConditionGiftCard();
-                paytest.code = Code.code;
-                if (WeChatPayProc.Runcxdd(out msg, out congqingOrderdata, null, Code.code))
+                ChackOrder queriedOrder = new ChackOrder();
+                PayConditionGiftCard payCondition = new PayConditionGiftCard();
+                payCondition.code = Code.code;
+                if (WeChatPayProc.Runcxdd(out msg, out queriedOrder, null, Code.code))
                 {
-                    WriteErrorLog("登记时间：" + Code.bookTime + "!!订单编号：" + Code.code + "查询订单返回:" + congqingOrderdata.err_code_des + "\r\n");
-                    if (congqingOrderdata.return_code == "SUCCESS")
+                    WriteErrorLog("登记时间：" + Code.bookTime + "!!订单编号：" + Code.code + "查询订单返回:" + queriedOrder.err_code_des + "\r\n");
+                    if (queriedOrder.return_code == "SUCCESS")
                     {
                         WriteErrorLog("支付查询请求成功" + "\r\n");
-                        if (congqingOrderdata.trade_state == "SUCCESS")
+                        if (queriedOrder.trade_state == "SUCCESS")
                         {
                             WriteErrorLog("查询支付成功" + "\r\n");
                             string re_refund_id = string.Empty;
                             string json = string.Empty;
-                            ChackOrder hcko = new ChackOrder();
-                            bool a = WeChatPayProc.Runsqtk(out msg, out json, null, Code.code, Code.giftCardMoney.ToString(), Code.giftCardMoney.ToString(), out re_refund_id);
-                            hcko = JsonConvert.DeserializeObject<ChackOrder>(json);
-                            WriteErrorLog("退款请求返回JSON" + hcko + "\r\n");
-                            if (a && hcko.result_code == "SUCCESS" && hcko.cash_refund_fee == Code.giftCardMoney)
+                            ChackOrder refundResult = new ChackOrder();
+                            bool refundRequested = WeChatPayProc.Runsqtk(out msg, out json, null, Code.code, Code.giftCardMoney.ToString(), Code.giftCardMoney.ToString(), out re_refund_id);
+                            refundResult = JsonConvert.DeserializeObject<ChackOrder>(json);
+                            WriteErrorLog("退款请求返回JSON" + refundResult + "\r\n");
+                            if (refundRequested && refundResult.result_code == "SUCCESS" && refundResult.cash_refund_fee == Code.giftCardMoney)
                             {
-                                paytest.reFound = re_refund_id;
+                                payCondition.reFound = re_refund_id;
                                 WriteErrorLog("开始录入流水" + "\r\n");
-                                paytest.rePay = 1;
+                                payCondition.rePay = 1;
                                 tmpUrl = ConfigurationManager.AppSettings["interfaceUrlToWechat"] +
                                                     "WeChat.submitGiftCard";
-                                WeChatPayProc.GetPostMsg(paytest, "", "", out intjsonJ);
+                                WeChatPayProc.GetPostMsg(payCondition, "", "", out intjsonJ);
 
                                 returnMsg = string.Empty;
                                 returnmsg = string.Empty;
@@ -314,10 +314,10 @@ namespace WeChatProc.WeChatPlat
                         }
                         else
                         {
-                            paytest.rePay = 2;
+                            payCondition.rePay = 2;
                             tmpUrl = ConfigurationManager.AppSettings["interfaceUrlToWechat"] +
                                                 "WeChat.submitGiftCard";
-                            WeChatPayProc.GetPostMsg(paytest, "", "", out intjsonJ);
+                            WeChatPayProc.GetPostMsg(payCondition, "", "", out intjsonJ);
 
                             returnMsg = string.Empty;
                             returnmsg = string.Empty;
@@ -358,32 +358,32 @@ namespace WeChatProc.WeChatPlat
             {
                 Code = JsonConvert.DeserializeObject<BackMoney>(JsonConvert.SerializeObject(InterfaceParas.data));
 
-                ChackOrder congqingOrderdata = new ChackOrder();
-                PayConditionPark paytest = new PayConditionPark();
-                paytest.code = Code.code;
-                if (WeChatPayProc.Runcxdd(out msg, out congqingOrderdata, null, Code.code))
+                ChackOrder queriedOrder = new ChackOrder();
+                PayConditionPark payCondition = new PayConditionPark();
+                payCondition.code = Code.code;
+                if (WeChatPayProc.Runcxdd(out msg, out queriedOrder, null, Code.code))
                 {
-                    WriteErrorLog("登记时间：" + Code.bookTime + "!!订单编号：" + Code.code + "查询订单返回:" + congqingOrderdata.err_code_des + "\r\n");
-                    if (congqingOrderdata.return_code == "SUCCESS")
+                    WriteErrorLog("登记时间：" + Code.bookTime + "!!订单编号：" + Code.code + "查询订单返回:" + queriedOrder.err_code_des + "\r\n");
+                    if (queriedOrder.return_code == "SUCCESS")
                     {
                         WriteErrorLog("支付查询请求成功" + "\r\n");
-                        if (congqingOrderdata.trade_state == "SUCCESS")
+                        if (queriedOrder.trade_state == "SUCCESS")
                         {
                             WriteErrorLog("查询支付成功" + "\r\n");
                             string re_refund_id = string.Empty;
                             string json = string.Empty;
-                            ChackOrder hcko = new ChackOrder();
-                            bool a = WeChatPayProc.Runsqtk(out msg, out json, null, Code.code, Code.parkMoney.ToString(), Code.parkMoney.ToString(), out re_refund_id);
-                            hcko = JsonConvert.DeserializeObject<ChackOrder>(json);
-                            WriteErrorLog("退款请求返回JSON" + hcko + "\r\n");
-                            if (a && hcko.result_code == "SUCCESS" && hcko.cash_refund_fee == Code.parkMoney)
+                            ChackOrder refundResult = new ChackOrder();
+                            bool refundRequested = WeChatPayProc.Runsqtk(out msg, out json, null, Code.code, Code.parkMoney.ToString(), Code.parkMoney.ToString(), out re_refund_id);
+                            refundResult = JsonConvert.DeserializeObject<ChackOrder>(json);
+                            WriteErrorLog("退款请求返回JSON" + refundResult + "\r\n");
+                            if (refundRequested && refundResult.result_code == "SUCCESS" && refundResult.cash_refund_fee == Code.parkMoney)
                             {
-                                paytest.reFound = re_refund_id;
+                                payCondition.reFound = re_refund_id;
                                 WriteErrorLog("开始录入流水" + "\r\n");
-                                paytest.rePay = 1;
+                                payCondition.rePay = 1;
                                 tmpUrl = ConfigurationManager.AppSettings["interfaceUrlToWechat"] +
                                                     "WeChat.submitParkingPayment";
-                                WeChatPayProc.GetPostMsg(paytest, "", "", out intjsonJ);
+                                WeChatPayProc.GetPostMsg(payCondition, "", "", out intjsonJ);
 
                                 returnMsg = string.Empty;
                                 returnmsg = string.Empty;
@@ -396,10 +396,10 @@ namespace WeChatProc.WeChatPlat
                         }
                         else
                         {
-                            paytest.rePay = 2;
+                            payCondition.rePay = 2;
                             tmpUrl = ConfigurationManager.AppSettings["interfaceUrlToWechat"] +
                                                 "WeChat.submitParkingPayment";
-                            WeChatPayProc.GetPostMsg(paytest, "", "", out intjsonJ);
+                            WeChatPayProc.GetPostMsg(payCondition, "", "", out intjsonJ);
 
                             returnMsg = string.Empty;
                             returnmsg = string.Empty;
