@@ -73,17 +73,17 @@ namespace WeChatProc
                         }
                         else
                         {
-                            string unionid = string.Empty;
+                            string userInfoJson = string.Empty;
                             //获取 unionId
                             Url = "https://api.weixin.qq.com/sns/userinfo?access_token=" + OpenId.access_token +
                                          "&openid=" + OpenId.openid + "&lang=zh_CN";
-                            CommonFunction.SendHttpGetRequest(out ErrMessage, Url, out unionid);
-                            getUserInfo getm = new getUserInfo();
-                            getm = JsonConvert.DeserializeObject<getUserInfo>(unionid);
+                            CommonFunction.SendHttpGetRequest(out ErrMessage, Url, out userInfoJson);
+                            getUserInfo userInfo = new getUserInfo();
+                            userInfo = JsonConvert.DeserializeObject<getUserInfo>(userInfoJson);
                             // A userinfo reply without a unionid leaves OpenId.unionid empty.
-                            if ((getm != null) && !string.IsNullOrEmpty(getm.unionid))
+                            if ((userInfo != null) && !string.IsNullOrEmpty(userInfo.unionid))
                             {
-                                OpenId.unionid = getm.unionid;
+                                OpenId.unionid = userInfo.unionid;
                             }
                             page.Session["user"] = JsonConvert.SerializeObject(OpenId);
                         }
@@ -214,22 +214,22 @@ namespace WeChatProc
                                 return true;
                             }
 
-                            string unionid = string.Empty;
+                            string userInfoJson = string.Empty;
                             //获取 用户Unionid信息
                             url = "https://api.weixin.qq.com/sns/userinfo?access_token=" + resultInfo.access_token +
                                          "&openid=" + resultInfo.openid + "&lang=zh_CN";
-                            CommonFunction.SendHttpGetRequest(out msg, url, out unionid);
+                            CommonFunction.SendHttpGetRequest(out msg, url, out userInfoJson);
 
-                            getUserInfo getm = new getUserInfo();
+                            getUserInfo userInfo = new getUserInfo();
 
-                            getm = JsonConvert.DeserializeObject<getUserInfo>(unionid);
+                            userInfo = JsonConvert.DeserializeObject<getUserInfo>(userInfoJson);
 
                             isNotGetUnionId = true;
 
-                            if ((getm != null) && !string.IsNullOrEmpty(getm.unionid))
+                            if ((userInfo != null) && !string.IsNullOrEmpty(userInfo.unionid))
                             {
-                                resultInfo.unionid = getm.unionid;
-                                getm = null;
+                                resultInfo.unionid = userInfo.unionid;
+                                userInfo = null;
                             }
                             else
                             {
