@@ -34,7 +34,7 @@ namespace WeChatProc
             code = new Wechatcode();
             try
             {
-                string strRsult = "";
+                string strError = "";
                 string str = JsonConvert.SerializeObject(msgData);
                 // Drops every property whose value is null, except the first one, since the
                 // pattern needs a leading comma; the first null property stays in the JSON.
@@ -48,12 +48,12 @@ namespace WeChatProc
                 // written; this code never replaces it.
                 string url = "https://api.weixin.qq.com/card/code/decrypt?access_token=ACCESSTOKEN";
                 
-                string code_2 = "";
-                SendToWeChat.WXRequestString(out strRsult, out code_2, url, true, str);
-                WriteDataLog("\r\n end" + code_2 + "----------" + DateTime.Now + "---------" + "\r\n");
+                string codeJson = "";
+                SendToWeChat.WXRequestString(out strError, out codeJson, url, true, str);
+                WriteDataLog("\r\n end" + codeJson + "----------" + DateTime.Now + "---------" + "\r\n");
                 // A null or empty reply makes the deserializer return null, so the errmsg check
                 // throws and the catch block reports the failure.
-                code = JsonConvert.DeserializeObject<Wechatcode>(code_2);
+                code = JsonConvert.DeserializeObject<Wechatcode>(codeJson);
                 // Success is judged only by errmsg being exactly "ok", so a reply with a different
                 // case or without errmsg counts as a failure.
                 if (code.errmsg != "ok")
@@ -79,17 +79,17 @@ namespace WeChatProc
             url = new Wechaturl();
             try
             {
-                string strRsult = "";
+                string strError = "";
                 string str = JsonConvert.SerializeObject(msgData);
                 str = Regex.Replace(str, ",\"[^\"]+\":null", "");
                 str = str.Replace("\\\"", "\"").Replace("\"{", "{").Replace("}\"", "}");
                 WriteDataLog("\r\n send" + str + "----------" + DateTime.Now + "---------" + "\r\n");
                 string url2 = "https://api.weixin.qq.com/card/membercard/activate/geturl?access_token=ACCESSTOKEN";
 
-                string url_2 = "";
-                SendToWeChat.WXRequestString(out strRsult, out url_2, url2, true, str);
-                WriteDataLog("\r\n end" + url_2 + "----------" + DateTime.Now + "---------" + "\r\n");
-                url = JsonConvert.DeserializeObject<Wechaturl>(url_2);
+                string urlJson = "";
+                SendToWeChat.WXRequestString(out strError, out urlJson, url2, true, str);
+                WriteDataLog("\r\n end" + urlJson + "----------" + DateTime.Now + "---------" + "\r\n");
+                url = JsonConvert.DeserializeObject<Wechaturl>(urlJson);
                 if (url.errmsg != "ok")
                 {
                     respMsg = url.errmsg;
@@ -111,7 +111,7 @@ namespace WeChatProc
             WechatActivateCode2 msgDatanew = new WechatActivateCode2();
             try
             {
-                string strRsult = "";
+                string strError = "";
                 msgDatanew.card_id = msgData.card_id;
                 msgDatanew.code = msgData.code;
                 msgDatanew.membership_number = msgData.membership_number;
@@ -122,7 +122,7 @@ namespace WeChatProc
                 string url = "https://api.weixin.qq.com/card/membercard/activate?access_token=ACCESSTOKEN";
 
                 string result = "";
-                SendToWeChat.WXRequestString(out strRsult, out result, url, true, str);
+                SendToWeChat.WXRequestString(out strError, out result, url, true, str);
                 WriteDataLog("\r\n end" + result + "----------" + DateTime.Now + "---------" + "\r\n");
                 WechatBack wechatdata = JsonConvert.DeserializeObject<WechatBack>(result);
                 if (wechatdata.errmsg != "ok")
@@ -141,9 +141,9 @@ namespace WeChatProc
                     string sWechatInfo = string.Empty;
                     // The back end's failure text replaces respMsg, so the caller cannot tell a
                     // back-end failure from a WeChat failure.
-                    if (!CommonFunction.SendHttpPostRequest(out strRsult, urlLan, ss, out sWechatInfo))
+                    if (!CommonFunction.SendHttpPostRequest(out strError, urlLan, ss, out sWechatInfo))
                     {
-                        respMsg = strRsult;
+                        respMsg = strError;
                     }
                 }
             }
@@ -162,7 +162,7 @@ namespace WeChatProc
             respMsg = string.Empty;
             try
             {
-                string strRsult = "";
+                string strError = "";
                 string str = JsonConvert.SerializeObject(msgData);
                 str = Regex.Replace(str, ",\"[^\"]+\":null", "");
                 str = str.Replace("\\\"", "\"").Replace("\"{", "{").Replace("}\"", "}");
@@ -170,7 +170,7 @@ namespace WeChatProc
                 string url = "https://api.weixin.qq.com/card/membercard/unactivate?access_token=ACCESSTOKEN";
 
                 string result = "";
-                SendToWeChat.WXRequestString(out strRsult, out result, url, true, str);
+                SendToWeChat.WXRequestString(out strError, out result, url, true, str);
                 WriteDataLog("\r\n end" + result + "----------" + DateTime.Now + "---------" + "\r\n");
                 WechatBack wechatdata = JsonConvert.DeserializeObject<WechatBack>(result);
                 if (wechatdata.errmsg != "ok")
@@ -194,7 +194,7 @@ namespace WeChatProc
             msg = string.Empty;
             try
             {
-                string strRsult = "";
+                string strError = "";
                 string str = JsonConvert.SerializeObject(msgData);
                 str = Regex.Replace(str, ",\"[^\"]+\":null", "");
                 str = str.Replace("\\\"", "\"").Replace("\"{", "{").Replace("}\"", "}");
@@ -203,7 +203,7 @@ namespace WeChatProc
                 
                 // The raw reply is returned in msg even when errmsg is not "ok", so callers may
                 // read the temporary activation fields themselves.
-                SendToWeChat.WXRequestString(out strRsult, out msg, url, true, str);
+                SendToWeChat.WXRequestString(out strError, out msg, url, true, str);
                 WriteDataLog("\r\n end" + msg + "----------" + DateTime.Now + "---------" + "\r\n");
                 WechatBack wechatdata = JsonConvert.DeserializeObject<WechatBack>(msg);
                 if (wechatdata.errmsg != "ok")
@@ -227,7 +227,7 @@ namespace WeChatProc
             userinfo = new Wechatappgetuserinfo();
             try
             {
-                string strRsult = "";
+                string strError = "";
                 string str = JsonConvert.SerializeObject(msgData);
                 str = Regex.Replace(str, ",\"[^\"]+\":null", "");
                 str = str.Replace("\\\"", "\"").Replace("\"{", "{").Replace("}\"", "}");
@@ -237,7 +237,7 @@ namespace WeChatProc
                 string url = "https://api.weixin.qq.com/sns/jscode2session?appid=" + ConfigurationManager.AppSettings["hykappId"] + "&secret=" + ConfigurationManager.AppSettings["hykappsecret"] + "&js_code=" + msgData.code + "&grant_type=authorization_code";
                 
                 string result = string.Empty;
-                SendToWeChat.WXRequestString(out strRsult,out result, url, true, str);
+                SendToWeChat.WXRequestString(out strError,out result, url, true, str);
                 WriteDataLog("\r\n end" + result + "----------" + DateTime.Now + "---------" + "\r\n");              
                 userinfo = JsonConvert.DeserializeObject<Wechatappgetuserinfo>(result);
                 // The check tests errcode against an empty string, not errmsg against "ok". A

@@ -211,7 +211,7 @@ namespace WeChatProc
 
                     MsgObj.data = MessageItem;
 
-                    string strAccessToken = "";
+                    string strError = "";
 
 
 
@@ -230,7 +230,7 @@ namespace WeChatProc
                     const string strURL = "https://api.weixin.qq.com/cgi-bin/message/template/send?access_token=ACCESSTOKEN";
                     string strResult = "";
 
-                    SendToWeChat.WXRequestString(out strAccessToken, out strResult, strURL, true, post);
+                    SendToWeChat.WXRequestString(out strError, out strResult, strURL, true, post);
                     WriteDataLog("\r\n " + "end" + strResult + "----------" + System.DateTime.Now + "---------" + "\r\n");
                 }
                 catch (Exception ex)
@@ -291,7 +291,7 @@ namespace WeChatProc
 
                     MsgObj.touser = msgData.OpenId;
                     MsgObj.template_id = ConfigurationManager.AppSettings["WeChatCentUsedSendMassageID"];
-                    string strAccessToken = string.Empty;
+                    string strError = string.Empty;
                     string strURL = string.Empty;
 
                     if (MsgObj.data == null)
@@ -382,7 +382,7 @@ namespace WeChatProc
                     strURL = "https://api.weixin.qq.com/cgi-bin/message/template/send?access_token=ACCESSTOKEN";
                     strResult = "";
 
-                    SendToWeChat.WXRequestString(out strAccessToken, out strResult, strURL, true, post);
+                    SendToWeChat.WXRequestString(out strError, out strResult, strURL, true, post);
                     WriteDataLog("\r\n " + "end" + strResult + "----------" + System.DateTime.Now + "---------" + "\r\n");
                 }
                 catch (Exception ex)
@@ -472,12 +472,12 @@ namespace WeChatProc
                 {
                     WriteDataLog("\r\n " + "poststr=" + retData.poststr + "----------" + System.DateTime.Now + "---------" + "\r\n");
 
-                    string strAccessToken = "";
+                    string strError = "";
                     WriteDataLog("\r\n " + "send" + retData.poststr + "----------" + System.DateTime.Now + "---------" + "\r\n");
                     const string strURL = "https://api.weixin.qq.com/cgi-bin/message/template/send?access_token=ACCESSTOKEN";
                     string strResult = "";
 
-                    SendToWeChat.WXRequestString(out strAccessToken, out strResult, strURL, true, retData.poststr);
+                    SendToWeChat.WXRequestString(out strError, out strResult, strURL, true, retData.poststr);
                     WriteDataLog("\r\n " + "end" + strResult + "----------" + System.DateTime.Now + "---------" + "\r\n");
 
                 }
@@ -562,7 +562,7 @@ namespace WeChatProc
                     MsgObj.data = MessageItem;
 
 
-                    string strAccessToken = "";
+                    string strError = "";
                     string post = JsonConvert.SerializeObject(MsgObj);
                     post = Regex.Replace(post, ",\"[^\"]+\":null", "");
                     post = post.Replace("\\\"", "\"").Replace("\"{", "{").Replace("}\"", "}");
@@ -570,7 +570,7 @@ namespace WeChatProc
                     const string strURL = "https://api.weixin.qq.com/cgi-bin/message/wxopen/template/send?access_token=ACCESSTOKEN";
                     string strResult = "";
 
-                    SendToWeChat.WXRequestString(out strAccessToken, out strResult, strURL, true, post);
+                    SendToWeChat.WXRequestString(out strError, out strResult, strURL, true, post);
                     WriteDataLog("\r\n " + "end" + strResult + "----------" + System.DateTime.Now + "---------" + "\r\n");
 
                 }
@@ -649,7 +649,7 @@ namespace WeChatProc
 
                     MsgObj.data = MessageItem;
 
-                    string strAccessToken = "";
+                    string strError = "";
                     string post = JsonConvert.SerializeObject(MsgObj);
                     post = Regex.Replace(post, ",\"[^\"]+\":null", "");
                     post = post.Replace("\\\"", "\"").Replace("\"{", "{").Replace("}\"", "}");
@@ -657,7 +657,7 @@ namespace WeChatProc
                     const string strURL = "https://api.weixin.qq.com/cgi-bin/message/template/send?access_token=ACCESSTOKEN";
                     string strResult = "";
 
-                    SendToWeChat.WXRequestString(out strAccessToken, out strResult, strURL, true, post);
+                    SendToWeChat.WXRequestString(out strError, out strResult, strURL, true, post);
                     WriteDataLog("\r\n " + "end" + strResult + "----------" + System.DateTime.Now + "---------" + "\r\n");
 
 

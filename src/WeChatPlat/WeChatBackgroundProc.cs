@@ -581,7 +581,7 @@ namespace WeChatProc.WeChatPlat
                             remark.value = "请您注意有效时间，来店使用。";
                             sendSellMessDataF.remark = remark;
                             sendSellMessCoupon.data = sendSellMessDataF;
-                            string rtJsonMsg = "";
+                            string sendError = "";
                             string tempjson = JsonConvert.SerializeObject(sendSellMessCoupon);
                             // Removes every `,"name":null` pair so that unset fields are not sent.
                             // A null first property has no leading comma and is kept.
@@ -594,12 +594,12 @@ namespace WeChatProc.WeChatPlat
                             WriteDataLog("\r\n send" + tempjson + "----------" + DateTime.Now + "---------\r\n");
                             string atstr = "https://api.weixin.qq.com/cgi-bin/message/template/send?access_token=ACCESSTOKEN";
                             msg = "";
-                            SendToWeChat.WXRequestString(out rtJsonMsg, out msg, atstr, true, tempjson);
+                            SendToWeChat.WXRequestString(out sendError, out msg, atstr, true, tempjson);
                             WriteDataLog("\r\n end" + msg + "----------" + DateTime.Now + "---------\r\n");
-                            // Only an empty rtJsonMsg counts as success here. The submit reply
+                            // Only an empty sendError counts as success here. The submit reply
                             // is read into its own list, so the loop keeps iterating over
                             // unvalidCouponRecords.
-                            if (rtJsonMsg.Length <= 0)
+                            if (sendError.Length <= 0)
                             {
                                 string returnMsg2 = string.Empty;
                                 string url2 = ConfigurationManager.AppSettings["interfaceUrlToWechat"] +
@@ -685,15 +685,15 @@ namespace WeChatProc.WeChatPlat
                         // log.
                         if(unvalidCouponRecords[i].touser.Length>0){
                             remsg rm = new remsg();
-                            string rtJsonMsg = "";
+                            string sendError = "";
                             WriteDataLog("\r\n send" + unvalidCouponRecords[i].poststr + "----------" + DateTime.Now + "---------\r\n");
                             string atstr = "https://api.weixin.qq.com/cgi-bin/message/template/send?access_token=ACCESSTOKEN";
                             msg = "";
                             // poststr is sent exactly as received, so its body must already be
                             // complete template JSON.
-                            SendToWeChat.WXRequestString(out rtJsonMsg, out msg, atstr, true, unvalidCouponRecords[i].poststr);
+                            SendToWeChat.WXRequestString(out sendError, out msg, atstr, true, unvalidCouponRecords[i].poststr);
                             WriteDataLog("\r\n end" + msg + "----------" + DateTime.Now + "---------\r\n");
-                            WriteDataLog("\r\n end" + rtJsonMsg + "----------" + DateTime.Now + "---------\r\n");
+                            WriteDataLog("\r\n end" + sendError + "----------" + DateTime.Now + "---------\r\n");
                             rm = JsonConvert.DeserializeObject<remsg>(msg);
                             if (rm.errcode== 0)
                             {
@@ -1152,7 +1152,7 @@ namespace WeChatProc.WeChatPlat
                         _bflog.Error("微信平台推送-无openId", rMsgInfos[i]); continue;
                     }
 
-                    string rtJsonMsg = string.Empty;
+                    string sendError = string.Empty;
                     // msg is cleared before building each message. Otherwise a leftover value from
                     // the previous record would be read as a build error and skip a valid record.
                     msg = string.Empty;
@@ -1165,11 +1165,11 @@ namespace WeChatProc.WeChatPlat
                     _bflog.Error("微信消息推送-send", tempjson);
 
                     string atstr = "https://api.weixin.qq.com/cgi-bin/message/template/send?access_token=ACCESSTOKEN";
-                    SendToWeChat.WXRequestString(out rtJsonMsg, out msg, atstr, true, tempjson);
+                    SendToWeChat.WXRequestString(out sendError, out msg, atstr, true, tempjson);
 
-                    _bflog.Error("微信消息推送-respone", rtJsonMsg, msg);
+                    _bflog.Error("微信消息推送-respone", sendError, msg);
 
-                    // The send result is read from msg, not rtJsonMsg. It is expected to be the
+                    // The send result is read from msg, not sendError. It is expected to be the
                     // platform's JSON reply with an errcode, and errcode 0 means the message was
                     // accepted.
                     remsg rm = Newtonsoft.Json.JsonConvert.DeserializeObject<remsg>(msg);
