@@ -49,14 +49,14 @@ namespace WeChatProc
                 if (!msgData.isSearch)
                 {
                     const string service = "WeChat.submitSendMessage";
-                    string respData = string.Empty;
+                    string postError = string.Empty;
                     string url = ConfigurationManager.AppSettings["lanInterfaceUrl"] + "WeChatInteractiveHandler.ashx?service=" + service;
-                    string paraData = string.Empty;
+                    string respJson = string.Empty;
                     string postStr = JsonConvert.SerializeObject(msgData);
-                    CommonFunction.SendHttpPostRequest(out respData, url, postStr, out paraData);
+                    CommonFunction.SendHttpPostRequest(out postError, url, postStr, out respJson);
 
                     CrmAppInterface retData = new CrmAppInterface();
-                    retData = JsonConvert.DeserializeObject<CrmAppInterface>(paraData);
+                    retData = JsonConvert.DeserializeObject<CrmAppInterface>(respJson);
                     // Serializing and deserializing again turns the untyped data member into the
                     // typed record.
                     msgData = JsonConvert.DeserializeObject<SendWeChatSendMassageData>(JsonConvert.SerializeObject(retData.data));
@@ -81,19 +81,19 @@ namespace WeChatProc
                     MsgObj.template_id = ConfigurationManager.AppSettings["WachatSendMassageID"];
                     
                     
-                    string respData = string.Empty;
+                    string postError = string.Empty;
                     string url = ConfigurationManager.AppSettings["lanInterfaceUrl"] + "WeChatInteractiveHandler.ashx?service=WeChat.getSendMessageUrl";
-                    string paraData = string.Empty;
+                    string respJson = string.Empty;
                     // The posted body is the bare publicid setting, not JSON. If this request
                     // fails or returns no data, MsgObj.url stays null and is later stripped from
                     // the payload.
-                    bool resultData = CommonFunction.SendHttpPostRequest(out respData, url, ConfigurationManager.AppSettings["publicid"], out paraData);// 消息推送
+                    bool resultData = CommonFunction.SendHttpPostRequest(out postError, url, ConfigurationManager.AppSettings["publicid"], out respJson);// 消息推送
 
-                    WriteDataLog("\r\n " + System.DateTime.Now.ToString() + " 消费推送---WeChat.getSendMessageUrl---ResponseData: " + "\r\n" + " " + paraData + "\r\n");
+                    WriteDataLog("\r\n " + System.DateTime.Now.ToString() + " 消费推送---WeChat.getSendMessageUrl---ResponseData: " + "\r\n" + " " + respJson + "\r\n");
                     CrmBaseClass.CrmAppInterface retData = new CrmBaseClass.CrmAppInterface();
                     if (resultData)
                     {
-                        retData = JsonConvert.DeserializeObject<CrmBaseClass.CrmAppInterface>(paraData);
+                        retData = JsonConvert.DeserializeObject<CrmBaseClass.CrmAppInterface>(respJson);
                         CrmBaseClass.WeChatSendMessageList OrderInfo = new CrmBaseClass.WeChatSendMessageList();
                         OrderInfo = JsonConvert.DeserializeObject<CrmBaseClass.WeChatSendMessageList>(JsonConvert.SerializeObject(retData.data));
                         if (OrderInfo != null)
@@ -266,14 +266,14 @@ namespace WeChatProc
                 if (!msgData.isSearch)
                 {
                     const string service = "WeChat.submitCentUsedSendMessage";
-                    string respData = string.Empty;
+                    string postError = string.Empty;
                     string url = ConfigurationManager.AppSettings["lanInterfaceUrl"] + "WeChatInteractiveHandler.ashx?service=" + service;
-                    string paraData = string.Empty;
+                    string respJson = string.Empty;
                     string postStr = JsonConvert.SerializeObject(msgData);
-                    CommonFunction.SendHttpPostRequest(out respData, url, postStr, out paraData);
+                    CommonFunction.SendHttpPostRequest(out postError, url, postStr, out respJson);
 
                     CrmAppInterface retData = new CrmAppInterface();
-                    retData = JsonConvert.DeserializeObject<CrmAppInterface>(paraData);
+                    retData = JsonConvert.DeserializeObject<CrmAppInterface>(respJson);
                     msgData = JsonConvert.DeserializeObject<SendWeChatSendMassageData_CentUsed>(JsonConvert.SerializeObject(retData.data));
                 }
             }
@@ -451,16 +451,16 @@ namespace WeChatProc
             SendSellMessageCRMItem retData = new SendSellMessageCRMItem();
             try
             {
-                string respData = string.Empty;
+                string postError = string.Empty;
                 string url = ConfigurationManager.AppSettings["lanInterfaceUrl"] + "WeChatInteractiveHandler.ashx?service=WeChat.getCRMSendMessage";
-                string paraData = string.Empty;
+                string respJson = string.Empty;
                 string postStr = JsonConvert.SerializeObject(msgData);
-                CommonFunction.SendHttpPostRequest(out respData, url, postStr, out paraData);
+                CommonFunction.SendHttpPostRequest(out postError, url, postStr, out respJson);
 
                 CrmAppInterface recData = new CrmAppInterface();
                 // A missing or malformed response throws here and is reported through respMsg,
                 // which skips the send.
-                retData = JsonConvert.DeserializeObject<SendSellMessageCRMItem>(JsonConvert.SerializeObject(((CrmAppInterface)JsonConvert.DeserializeObject<CrmAppInterface>(paraData)).data));
+                retData = JsonConvert.DeserializeObject<SendSellMessageCRMItem>(JsonConvert.SerializeObject(JsonConvert.DeserializeObject<CrmAppInterface>(respJson).data));
             }
             catch (Exception ex)
             {
